@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour
         wastedDialog.SetActive(true);
     }
     /// <summary>
-    /// Waits 3 s, then waits until MissionObjective.LevelComplete is true, then runs the ending and
+    /// Waits 3 s, then waits until PickDropManager.LevelComplete is true, then runs the ending and
     /// repeats.
     /// </summary>
     private IEnumerator GameLoop()
@@ -277,7 +277,7 @@ public class GameManager : MonoBehaviour
     private IEnumerator RoundPlaying()
     {
         EnableControls();  
-        while (!MissionObjective.LevelComplete)
+        while (!PickDropManager.LevelComplete)
         {
             yield return null;
         }
