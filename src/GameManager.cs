@@ -19,6 +19,7 @@ public class GameManager : MonoBehaviour
     public GameObject playercar;
     public GameObject howToStartMissions;
     public GameObject prisonerParent;
+    public GameObject prisonerDestinationParent;
     public GameObject playerCarSpawnPointParent;
     public GameObject pasuePanel;
     public GameObject pauseButton;
@@ -69,6 +70,16 @@ public class GameManager : MonoBehaviour
         timeText.enabled = false;
         prisoners = new List<GameObject>();
         prisonerDestinationPoints = new List<GameObject>();
+        // Filled here, before PickDropManager reads both lists in its Start. Prisoner i walks to
+        // seat i, later to destination point i.
+        for (int i = 0; i < prisonerParent.transform.childCount; i++)
+        {
+            prisoners.Add(prisonerParent.transform.GetChild(i).gameObject);
+        }
+        for (int i = 0; i < prisonerDestinationParent.transform.childCount; i++)
+        {
+            prisonerDestinationPoints.Add(prisonerDestinationParent.transform.GetChild(i).gameObject);
+        }
         // Assigned in Awake so that other scripts can call GameManager.instance from their Start,
         // which runs after every Awake in the scene.
         instance = this;

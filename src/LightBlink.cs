@@ -5,12 +5,14 @@ public class LightBlink : MonoBehaviour {
     
 	public GameObject[] lights;
 	
-	void Update () 
+	void Start () 
 	{
 		StartCoroutine(LightsBlink());
 	}
 	IEnumerator LightsBlink()
 	{
+		while (true)
+		{
 			lights[0].SetActive(true);
 			lights[1].SetActive(false);
 
@@ -20,6 +22,6 @@ public class LightBlink : MonoBehaviour {
 			lights[1].SetActive(true);
 
 			yield return new WaitForSeconds(0.5f);
-
+		}
 	}
 }

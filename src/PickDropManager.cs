@@ -143,6 +143,8 @@ public class PickDropManager : MonoBehaviour
         // The prisoner parent is not yet under the bus, so this entry is the pick-up.
         if (other.gameObject.tag == "Player" && !prisonerParent.transform.IsChildOf(other.gameObject.transform))
         {
+            // getInstance now returns the zone whose prisoners are moving.
+            instance = this;
             lookToDestination = true;
             fadeImage.SetActive(true);
             activeBus.GetComponent<RCC_CarControllerV3>().canControl = false;
