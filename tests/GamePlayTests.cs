@@ -280,14 +280,14 @@ public class GamePlayTests : SceneTest
         PlayerPrefs.SetInt("TotalEarning", 300);
         Assert.Contains("interstitial", Output(Game.LevelFailed));
         Assert.True(Shown("LevelFailedDialog"));
+        Assert.Equal((0f, 0f, false), (Time.timeScale, AudioListener.volume, Shown("PauseButton")));
         Assert.Equal("$ 300", Find("LevelFailedDialog").transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text);
         Load("GamePlayRCC");
         var output = Output(Game.Wasted);
         Assert.Contains("interstitial", output);
         Assert.Contains("Wasted", output);
         Assert.True(Shown("WastedDialog"));
-        Assert.False(Shown("PauseButton"));
-        Assert.Equal((0f, 0f), (Time.timeScale, AudioListener.volume));
+        Assert.Equal((0f, 0f, false), (Time.timeScale, AudioListener.volume, Shown("PauseButton")));
     }
 
     [Fact]
