@@ -35,7 +35,6 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             pending = null;
-            coroutines.ForEach(c => c.done = true);
             coroutines.Clear();
             invokes.Clear();
             destroys.Clear();
@@ -108,7 +107,9 @@ namespace UnityEngine
 
         static List<Component> Live() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(Runs).ToList();
 
-        static bool Runs(Component c) => c.gameObject.activeInHierarchy && (c is not Behaviour b || b.enabled);
+        static bool Runs(Component c) => c.gameObject.activeInHierarchy && Enabled(c);
+
+        static bool Enabled(Component c) => c is not Behaviour b || b.enabled;
 
         internal static object Send(object target, string name, params object[] args)
         {
@@ -141,7 +142,7 @@ namespace UnityEngine
             {
                 if (on)
                     Wake(c);
-                else if (c.awoken && (c is not Behaviour b || b.enabled))
+                else if (c.awoken && Enabled(c))
                     Send(c, "OnDisable");
             }
             if (!on)
