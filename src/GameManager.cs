@@ -155,7 +155,7 @@ public class GameManager : MonoBehaviour
     private void TimeCalculation()
     {
         // Counts down while time is left and the game is not over. Once myTime drops below 0 the
-        // else branch takes over.
+        // else branch times the level out once and stops the countdown.
         if (myTime >= 0.0f && !isGameOver)
         {
 
@@ -177,6 +177,7 @@ public class GameManager : MonoBehaviour
         {
             TimeUp();
             isGameOver = true;
+            canCalculateTime = false;
         }
     }
     public void Resume()

@@ -224,15 +224,15 @@ public class PickDropManager : MonoBehaviour
     {
         if (instance == null)
         {
-            instance = new PickDropManager();
+            instance = FindObjectOfType<PickDropManager>();
         }
         return instance;
     }
     void CheckSeatsReached(int index)
     {
-        // Only the last prisoner sitting schedules BusMovement 3 s later. This runs every frame,
-        // so more calls queue until BusMovement clears prisonerCanMoveToSeats.
-        if (index == prisoners.Count - 1 && prisoners[index].GetComponent<Animator>().GetBool("canSit"))
+        // Once every prisoner sits, the last index schedules BusMovement 3 s later. This runs every
+        // frame, so more calls queue until BusMovement clears prisonerCanMoveToSeats.
+        if (index == prisoners.Count - 1 && prisoners.TrueForAll(p => p.GetComponent<Animator>().GetBool("canSit")))
         {
 
             Invoke("BusMovement", 3f);
@@ -283,9 +283,9 @@ public class PickDropManager : MonoBehaviour
                 if (!agent.hasPath || agent.velocity.sqrMagnitude == 0f)
                 {
                     prisoners[index].GetComponent<Animator>().SetBool("isWalking", false);
-                    // The last index arriving ends the trip: fade at 0.2 s, LevelComplete at 1.2
-                    // s.
-                    if (index == prisoners.Count - 1)
+                    // The last index, once every prisoner has arrived, ends the trip: fade at 0.2
+                    // s, LevelComplete at 1.2 s.
+                    if (index == prisoners.Count - 1 && prisoners.TrueForAll(p => !p.GetComponent<Animator>().GetBool("isWalking")))
                     {
                         prisonerCanMoveToDestination = false;
                         Invoke("ScreenFade", 0.2f);

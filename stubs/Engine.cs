@@ -166,6 +166,9 @@ namespace UnityEngine
         }
 
         public static void Destroy(GameObject obj, float seconds) => Engine.Destroy(obj, seconds);
+
+        /// <summary>The first such component on an active object, or null.</summary>
+        public static T FindObjectOfType<T>() where T : Component => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

@@ -111,6 +111,10 @@ public class GamePlayTests : SceneTest
         Engine.Run(43);
         Assert.Equal((0f, 0f), (Time.timeScale, AudioListener.volume));
         Assert.True(Shown("TimeUpPanel"));
+        var game = Game;
+        Game.Restart();
+        Engine.Run(2.1f);
+        Assert.NotSame(game, Game);
     }
 
     [Fact]
@@ -172,6 +176,11 @@ public class GamePlayTests : SceneTest
         Assert.True(Controllable);
         Assert.Equal(RigidbodyConstraints.None, Bus.GetComponent<Rigidbody>().constraints);
         Assert.False(Bus.GetComponent<Animator>().GetBool("openDoors") || Shown("Camera") || Get<NavMeshAgent>("Prisoner0").enabled);
+        Load("GamePlayRCC");
+        Find("Prisoner0").transform.position = new Vector3(30, 0, 50);
+        Engine.Enter(Find("PickUpZone"), Bus);
+        Until(() => Controllable);
+        Assert.True(Get<Animator>("Prisoner0").GetBool("canSit"));
     }
 
     [Fact]
@@ -219,6 +228,12 @@ public class GamePlayTests : SceneTest
         Assert.False(PickDropManager.LevelComplete);
         Engine.Run(0.2f);
         Assert.True(PickDropManager.LevelComplete);
+        Load("GamePlayRCC");
+        Find("Point0").transform.position = new Vector3(40, 0, 100);
+        PickUp();
+        DriveToDropOff();
+        Until(() => PickDropManager.LevelComplete);
+        Assert.False(Get<Animator>("Prisoner0").GetBool("isWalking"));
     }
 
     [Fact]
