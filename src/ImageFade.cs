@@ -18,6 +18,8 @@ public class ImageFade : MonoBehaviour {
     void OnEnable()
     {
         image = gameObject.GetComponent<Image>();
+        // A previous fade left the alpha at 0, so it is set back to full first.
+        image.CrossFadeAlpha(1f, 0f, false);
 
         StartCoroutine(FadeOut(1.0f));
     }

@@ -23,7 +23,7 @@ public class RotateTowardsTouch : MonoBehaviour {
         // -180, so the yaw becomes 180.
         roatateangle = roatateangle - 90;
 
-        Quaternion rot = Quaternion.Euler(new Vector3(transform.rotation.x, -roatateangle, transform.rotation.z));
+        Quaternion rot = Quaternion.Euler(new Vector3(transform.rotation.eulerAngles.x, -roatateangle, transform.rotation.eulerAngles.z));
 
         // Capped at 1 so a large strength lands exactly on the target. For example, strength 5 at
         // 0.02 s moves 0.1 of the way per frame.

@@ -41,6 +41,10 @@ namespace UnityEngine
             return new(cy * sx * cz + sy * cx * sz, sy * cx * cz - cy * sx * sz, cy * cx * sz - sy * sx * cz, cy * cx * cz + sy * sx * sz);
         }
 
+        /// <summary>The degrees that Euler takes back.</summary>
+        public Vector3 eulerAngles => new(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1)) * Mathf.Rad2Deg,
+            MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg, MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg);
+
         /// <summary>Normalised linear blend along the shorter arc, t clamped to 0..1.</summary>
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {

@@ -65,7 +65,6 @@ public class PropTests : SceneTest
         Load("GamePlayRCC");
         for (int i = 0; i < 2; i++)
         {
-            Get<Image>("FadeImage").alpha = 1;
             Find("FadeImage").SetActive(true);
             Engine.Run(0.9f);
             Assert.Equal(1, Get<Image>("FadeImage").alpha);
