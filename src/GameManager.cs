@@ -398,7 +398,7 @@ public class GameManager : MonoBehaviour
     public void LoadLevel(LevelInfo info)
     {
         levelInfo = info;
-        objectIveText.text = levelInfo.objectiveText.ToString();
+        objectIveText.text = levelInfo.objectiveText;
         // The five listed types share the same setup. Any other type only sets the objective text.
         if (info.levelType == LevelType.Survival)
         {
@@ -429,7 +429,7 @@ public class GameManager : MonoBehaviour
     {
         // The timer starts from LevelInfo.levelTime, not from the levelTime array.
         myTime = info.levelTime;
-        timeText.GetComponent<Text>().enabled = true;
+        timeText.enabled = true;
         timeText.gameObject.SetActive(true);
         if (info.objectivePoint != null)
         {
