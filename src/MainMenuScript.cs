@@ -70,9 +70,7 @@ public class MainMenuScript : MonoBehaviour
     /// </summary>
     public void SoundToggle()
     {
-        bool tempToggle = soundButton.isOn;
-        
-        if (tempToggle)
+        if (soundButton.isOn)
         {
             
             PlayerPrefs.SetInt("PlayMusic", 1);
