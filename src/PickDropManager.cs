@@ -62,9 +62,9 @@ public class PickDropManager : MonoBehaviour
         busRigidBody = activeBus.GetComponent<Rigidbody>();
 
         
-        foreach (var anim in prisoners)
+        foreach (var unit in prisoners)
         {
-            anim.GetComponent<NavMeshAgent>().enabled = false;
+            unit.GetComponent<NavMeshAgent>().enabled = false;
 
         }
         totalSeats = activeBus.transform.FindChild("PrisonerSeats").transform.childCount;
@@ -143,7 +143,7 @@ public class PickDropManager : MonoBehaviour
         // The prisoner parent is not yet under the bus, so this entry is the pick-up.
         if (other.gameObject.tag == "Player" && !prisonerParent.transform.IsChildOf(other.gameObject.transform))
         {
-            // getInstance now returns the zone whose prisoners are moving.
+            // getInstance returns the zone whose prisoners are moving.
             instance = this;
             lookToDestination = true;
             fadeImage.SetActive(true);
